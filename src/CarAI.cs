@@ -54,7 +54,7 @@ public class CarAI : MonoBehaviour
 	private int 		partCount = -1;
     public float        m_BackOffset = -0.8f;
 
-	public enum 	PathType {E_FORWARD, E_REVERSE, E_CRASH_FORWARD, E_CRASH_REVERSE};
+	public enum 	PathType {E_FORWARD, E_REVERSE, E_CRASH_FORWARD, E_CRASH_REVERSE, E_NONE};
 
 	public float[]	TIME_TO_TAKE 	= new float[] {10, 10};
 

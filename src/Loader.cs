@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public static class Loader
+{
+    public static void LoadLevel(string levelName)
+    {
+        Application.LoadLevel(levelName);
+    }
+}
