@@ -101,7 +101,7 @@ namespace UnityEngine
         {
             a %= 360;
             if (a < 0) a += 360;
-            return a >= 359.9995f ? 0 : a;
+            return a >= 359.9995f ? 0 : a + 0f;
         }
 
         public static Quaternion LookRotation(Vector3 forward, Vector3 up)
