@@ -268,7 +268,7 @@ namespace UnityEngine
         public static void Run(float seconds)
         {
             int frames = (int)Math.Round(seconds / FrameTime);
-            for (int i = 0; i < frames && !Application.quitting; i++) Frame();
+            for (int i = 0; i < frames; i++) Frame();
         }
 
         internal static void RequestLoad(string name) { pendingLoad = name; }

@@ -100,7 +100,7 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         public string tag = "Untagged";
-        internal bool activeSelf = true;
+        public bool activeSelf { get; internal set; } = true;
         internal bool inScene;
         internal bool keepOnLoad;
         internal List<Component> components = new List<Component>();
