@@ -88,7 +88,7 @@ public static partial class Scenes
         Shown("ParkingSlot", null, SlotPosition.x, SlotPosition.y, SlotPosition.z);
         Anim("ParkingSlotAnim", null, true).transform.localPosition = SlotPosition + new Vector3(0, 0, -0.01f);
         GameObject.Find("ParkingSlotAnim").GetComponent<tk2dAnimatedSprite>().Play();
-        Obj("ForCamera").AddComponent<InitialPanCam>();
+        if (!tutorial) Obj("ForCamera").AddComponent<InitialPanCam>();
         Shown("LevelBG").AddComponent<MeshFilter>().mesh.bounds = new Bounds(new Vector3(0.6f, -0.5f, 0), new Vector3(3.6f, 2.4f, 0));
         Shown("Level_Part_1");
         Shown("Level_Part_2");

@@ -615,14 +615,14 @@ public class Play : MonoBehaviour
             Game.SELECTED_CAR = "Player_";
         }
 
+        RepositionUI();
+
         if (LevelNum > 500)
         {
             Time.timeScale = 0;
             GameObject refObj = GameObject.Find("btnPause");
             refObj.transform.localPosition = new Vector3(100f, refObj.transform.localPosition.y, refObj.transform.localPosition.z);
         }
-
-        RepositionUI();
 
         // levels 1, 33 ko blinking 
         if (LevelNum == 1 || LevelNum == 33)
@@ -1486,7 +1486,7 @@ public class Play : MonoBehaviour
             isParked = true;
             Game.isCarParked = true;
 
-            if(!m_IsTutorial)
+            if(!m_IsTutorial && levelNum <= 25)
             {
                 g_PlayerCarTime = g_AICarTime = Time.timeSinceLevelLoad - okClickTime;
                 g_AICarTime = CarAI.ACTUAL_TIME_TAKEN[LevelNum - 2][CarAI.m_CurrentPathNumber];
