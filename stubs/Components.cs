@@ -36,7 +36,6 @@ namespace UnityEngine
         }
 
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-        public int childCount { get { return children.Count; } }
 
         public Vector3 position
         {
@@ -184,10 +183,9 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1;
         public bool isPlaying;
-        public AudioClip lastOneShot;
 
         public void Play() { isPlaying = true; }
-        public void PlayOneShot(AudioClip c) { lastOneShot = c; Engine.Print("[sound] " + (c ? c.name : "none")); }
+        public void PlayOneShot(AudioClip c) { Engine.Print("[sound] " + (c ? c.name : "none")); }
     }
 
     public class Mesh : Object

@@ -49,12 +49,11 @@ namespace UnityEngine
     public static class Application
     {
         public static string loadedLevelName = string.Empty;
-        public static bool quitting;
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
         public static void LoadLevel(string name) { Engine.RequestLoad(name); }
-        public static void Quit() { quitting = true; Engine.Print("[quit]"); }
+        public static void Quit() { Engine.Print("[quit]"); }
         public static void OpenURL(string url) { Engine.Print("[url] " + url); }
     }
 

@@ -35,6 +35,9 @@ public class LevelExtrasTests
         Assert.True(ScoreManager.IsLevelUnlocked(2));
         Assert.Equal(1, LE.winCount);
 
+        Run("Level_33", "wait=0.1", "send=Main Camera:LevelSelect", "wait=0.02");
+        Assert.Null(Get("Music"));
+
         Run("Level_55", "wait=0.1");
         Assert.False(Play.m_IsTutorial);
         Assert.True(Get("TurnLeftAndAccelerate").activeSelf);
