@@ -1,6 +1,5 @@
 // The scenes the scripts load, built from the objects and fields the scripts look up by name or are handed in the
 // inspector. No scene files and no art: sprites, clips, tweens and paths are blank placeholders.
-using System.Collections.Generic;
 using UnityEngine;
 
 public static partial class Scenes
@@ -82,7 +81,7 @@ public static partial class Scenes
         return go;
     }
 
-    static GameObject Camera(params System.Type[] scripts)
+    static GameObject Camera()
     {
         GameObject cam = Obj("Main Camera", null, 0, 0, -10);
         cam.tag = "MainCamera";
