@@ -86,8 +86,9 @@ public static partial class Scenes
 
         Obj("Boundaries").AddComponent<BoxCollider>();
         Shown("ParkingSlot", null, SlotPosition.x, SlotPosition.y, SlotPosition.z);
-        Anim("ParkingSlotAnim", null, true).transform.localPosition = SlotPosition + new Vector3(0, 0, -0.01f);
-        GameObject.Find("ParkingSlotAnim").GetComponent<tk2dAnimatedSprite>().Play();
+        tk2dAnimatedSprite slot = Anim("ParkingSlotAnim", null, true);
+        slot.transform.localPosition = SlotPosition + new Vector3(0, 0, -0.01f);
+        slot.Play();
         if (!tutorial) Obj("ForCamera").AddComponent<InitialPanCam>();
         Shown("LevelBG").AddComponent<MeshFilter>().mesh.bounds = new Bounds(new Vector3(0.6f, -0.5f, 0), new Vector3(3.6f, 2.4f, 0));
         Shown("Level_Part_1");
@@ -106,8 +107,7 @@ public static partial class Scenes
         }
         if (level == 510)
         {
-            for (int i = 0; i < 24; i++) Solid("Space_" + i, null, -0.2f + 0.2f * (i % 12), i < 12 ? -0.2f : 0.2f).tag = "PS";
-            foreach (GameObject space in GameObject.FindGameObjectsWithTag("PS")) space.AddComponent<ParkingSpace>();
+            for (int i = 0; i < 24; i++) Solid("Space_" + i, null, -0.2f + 0.2f * (i % 12), i < 12 ? -0.2f : 0.2f).AddComponent<ParkingSpace>().tag = "PS";
         }
         if (GameObject.Find("InterruptHandler") == null)
         {
@@ -173,8 +173,9 @@ public static partial class Scenes
         GameObject wheels = Obj("WheelContainer", ghost);
         foreach (string w in new[] { "AI_LeftWheel", "AI_RightWheel", "AI_Rear_Left", "AI_Rear_Right" })
         {
-            Solid(w, wheels, w.Contains("Rear") ? -0.1f : 0.1f, w.Contains("Left") ? 0.06f : -0.06f).AddComponent<Rigidbody>();
-            GameObject.Find(w).AddComponent<tk2dSprite>();
+            GameObject wheel = Solid(w, wheels, w.Contains("Rear") ? -0.1f : 0.1f, w.Contains("Left") ? 0.06f : -0.06f);
+            wheel.AddComponent<Rigidbody>();
+            wheel.AddComponent<tk2dSprite>();
         }
         Obj("Direction", ghost, 0.06f);
         ai.m_SmokePrefab = Prefab(Shown("Smoke"));

@@ -62,8 +62,8 @@ namespace UnityEngine
         {
             if (b == null || b.awoken || b.destroyed) return;
             b.awoken = true;
-            Call(b, "Awake", null, false);
-            if (b.enabled && b.gameObject.activeInHierarchy) Call(b, "OnEnable", null, false);
+            Call(b, "Awake");
+            if (b.enabled && b.gameObject.activeInHierarchy) Call(b, "OnEnable");
         }
 
         internal static void Added(Component c)
@@ -88,14 +88,14 @@ namespace UnityEngine
             {
                 if (!b.gameObject.activeInHierarchy)
                 {
-                    Call(b, "OnDisable", null, false);
+                    Call(b, "OnDisable");
                     StopCoroutines((MonoBehaviour)b, null);
                 }
             }
             foreach (MonoBehaviour b in root.GetComponentsInChildren<MonoBehaviour>())
             {
                 if (!b.awoken) Awaken(b);
-                else if (b.enabled && !before.Contains(b)) Call(b, "OnEnable", null, false);
+                else if (b.enabled && !before.Contains(b)) Call(b, "OnEnable");
             }
         }
 
@@ -103,7 +103,7 @@ namespace UnityEngine
         {
             foreach (Behaviour b in LiveBehaviours(go))
             {
-                if (b.gameObject.activeInHierarchy) Call(b, "OnDisable", null, false);
+                if (b.gameObject.activeInHierarchy) Call(b, "OnDisable");
             }
             go.transform.Attach(null);
             MarkDestroyed(go);
@@ -120,7 +120,7 @@ namespace UnityEngine
         internal static void DestroyComponent(Component c)
         {
             Behaviour b = c as Behaviour;
-            if (b != null && b.isActiveAndEnabled && b.awoken) Call(b, "OnDisable", null, false);
+            if (b != null && b.isActiveAndEnabled && b.awoken) Call(b, "OnDisable");
             c.gameObject.components.Remove(c);
             c.destroyed = true;
         }
@@ -144,7 +144,7 @@ namespace UnityEngine
         }
 
         // Calls a message method on a behaviour; an exception is logged, as the player does, and play goes on.
-        internal static bool Call(Component c, string name, object value, bool withValue)
+        internal static bool Call(Component c, string name, object value = null)
         {
             MethodInfo m = FindMethod(c.GetType(), name);
             if (m == null) return false;
@@ -232,7 +232,7 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour b in Running())
             {
-                if (b.started && b.isActiveAndEnabled) Call(b, name, null, false);
+                if (b.started && b.isActiveAndEnabled) Call(b, name);
             }
         }
 
@@ -241,7 +241,7 @@ namespace UnityEngine
             frame++;
             foreach (MonoBehaviour b in Running())
             {
-                if (!b.started && b.isActiveAndEnabled) { b.started = true; Call(b, "Start", null, false); }
+                if (!b.started && b.isActiveAndEnabled) { b.started = true; Call(b, "Start"); }
             }
             Time.deltaTime = FrameTime * Time.timeScale;
             Time.time += Time.deltaTime;
@@ -298,7 +298,7 @@ namespace UnityEngine
 
         public static void ApplicationPause(bool paused)
         {
-            foreach (MonoBehaviour b in Running()) Call(b, "OnApplicationPause", paused, true);
+            foreach (MonoBehaviour b in Running()) Call(b, "OnApplicationPause", paused);
         }
     }
 }

@@ -200,7 +200,7 @@ namespace UnityEngine
             bool received = false;
             foreach (Component c in components.ToArray())
             {
-                if (c is MonoBehaviour && Engine.Call(c, methodName, value, true)) received = true;
+                if (c is MonoBehaviour && Engine.Call(c, methodName, value)) received = true;
             }
             if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
@@ -246,7 +246,7 @@ namespace UnityEngine
                 if (isEnabled == value) return;
                 bool live = this is MonoBehaviour && gameObject != null && gameObject.inScene && awoken && gameObject.activeInHierarchy;
                 isEnabled = value;
-                if (live) Engine.Call(this, value ? "OnEnable" : "OnDisable", null, false);
+                if (live) Engine.Call(this, value ? "OnEnable" : "OnDisable");
             }
         }
 
