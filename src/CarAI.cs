@@ -352,10 +352,7 @@ public class CarAI : MonoBehaviour
 				{
 					Camera.mainCamera.GetComponent<Play>().HideArrowPopUp();
 				}
-				else
-				{
-					start321GoAnimation();
-				}
+				start321GoAnimation();
 			}
 			else
 			{

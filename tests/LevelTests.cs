@@ -53,6 +53,10 @@ public class LevelTests
         Run("Level_02", "wait=1.5");
         Assert.True(Game.ArrowPopupShown);
         Assert.True(Get("ArrowPopup").activeSelf);
+        More("press=btnArrowOK", AfterGo);
+        Assert.False(Get("ArrowPopup").activeSelf);
+        Assert.True(Play.g_Go321Done);
+        Assert.NotEqual(string.Empty, Text("lblTimer"));
     }
 
     [Fact]
