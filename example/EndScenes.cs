@@ -54,7 +54,7 @@ public static partial class Scenes
         Obj("IABPurchaseManager").AddComponent<IABPurchaseManager>();
         string[] screens = { "Options", "Settings", "RemoveAds", "RemoveAdsPurcheased", "RestorePurchases", "AutoRepairs", "BuyAutoRepair" };
         foreach (string screen in screens) Obj(screen, null, 10, 10);
-        GameObject home = GameObject.Find("Options");
+        GameObject home = GameObject.Find("BuyAutoRepair");
         options.m_IconBase = Obj("IconBase", cam, 0, -0.6f);
         Tweens(options.m_IconBase, 0.3f, "ShowIconBase_3_2");
         options.m_btnAudio = Button("btnAudio", options.m_IconBase, cam, "Audio", -0.6f).GetComponent<tk2dSprite>();
@@ -71,8 +71,8 @@ public static partial class Scenes
         Button("btnRestorePurchaseOK", GameObject.Find("RestorePurchases"), cam, "RestorePurchaseOK");
         options.m_BuyAutoRepair = Button("btnBuyAutoRepair", home, cam, "BuyAutoRepair", 0, -0.3f).gameObject;
         options.m_ONAutoRepair = Text("text_keepAutoRepairON", home, 0, -0.3f).gameObject;
-        options.m_txtAvailableAutoRepair = Text("txtAvailableAutoRepair", home, 0.5f, -0.3f);
-        options.m_InfinityIcon = Shown("InfinityIcon", home, 0.5f, -0.3f);
+        options.m_txtAvailableAutoRepair = Text("txtAvailableAutoRepair", options.m_ONAutoRepair, 0.5f);
+        options.m_InfinityIcon = Shown("InfinityIcon", options.m_ONAutoRepair, 0.5f);
         options.m_BG = Shown("BG", cam, 0, 0, 10);
         options.m_BackButton = Button("btnBack", cam, cam, "Back", -1.3f, -0.7f).gameObject;
         Tweens(options.m_BackButton, 0.3f, BackButtonTweens);

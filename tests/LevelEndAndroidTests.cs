@@ -149,6 +149,8 @@ public class LevelEndAndroidTests
     {
         Options();
         Assert.Equal(Vector3.zero, Local("BuyAutoRepair"));
+        Near(0f, At("btnBuyAutoRepair").x);
+        Assert.False(Get("InfinityIcon").activeInHierarchy);
         Assert.Equal("Car_on", Sprite("btnBuyAutoRepairMain"));
         More("press=btnSetting");
         Assert.Equal(Vector3.zero, Local("Settings"));
@@ -162,7 +164,7 @@ public class LevelEndAndroidTests
         More("press=btnRestorePurchase");
         Assert.Equal(Vector3.zero, Local("RestorePurchases"));
         Assert.Equal("RestorePurchase_active", Sprite("btnRestorePurchase"));
-        More("send=Main Camera:BuyAutoRepair");
+        More("press=btnBuyAutoRepairMain", "press=btnBuyAutoRepair");
         Assert.Equal(Vector3.zero, Local("AutoRepairs"));
         Assert.False(Get("IconBase").activeSelf);
         More("press=btnBack");
