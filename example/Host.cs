@@ -48,7 +48,9 @@ public static class Host
             case "wait": Engine.Run(F(value)); break;
             case "load": Engine.LoadScene(value); break;
             case "press":
-                if (!Object(value).GetComponent<tk2dButton>().Press()) Engine.Print("[press] " + value + " is disabled");
+                tk2dButton button = Object(value).GetComponent<tk2dButton>();
+                if (button.renderer != null && !button.renderer.enabled) Engine.Print("[press] " + value + " is not shown");
+                else if (!button.Press()) Engine.Print("[press] " + value + " is disabled");
                 Engine.Frame();
                 break;
             case "key":
@@ -62,7 +64,8 @@ public static class Host
                 break;
             case "send":
                 GameObject target = Object(parts[0]);
-                if (parts.Length > 2) target.SendMessage(parts[1], Argument(target, parts[1], parts[2]));
+                if (Refused(target, parts[1])) Engine.Print("[send] " + value + " refused");
+                else if (parts.Length > 2) target.SendMessage(parts[1], Argument(target, parts[1], parts[2]));
                 else target.SendMessage(parts[1]);
                 break;
             case "answer": EtceteraAndroidManager.Answer(value); break;
@@ -70,6 +73,18 @@ public static class Host
             case "show": Engine.Print(Describe(Object(value))); break;
             default: throw new ArgumentException("unknown step " + key);
         }
+    }
+
+    // A button's message is pressed, so that its gate holds; the store's receipt comes from the store alone.
+    static bool Refused(GameObject target, string message)
+    {
+        if (message == "ReceiptValidatedFor") return true;
+        foreach (GameObject go in Engine.SceneObjects())
+        {
+            tk2dButton button = go.GetComponent<tk2dButton>();
+            if (button != null && button.targetObject == target && button.messageName == message) return true;
+        }
+        return false;
     }
 
     // The argument as the receiving method takes it: a named object becomes the Collision or Collider.

@@ -170,19 +170,16 @@ public class LevelEndIosTests
         Assert.True(Get<tk2dSprite>("AnimBG").color.a <= 0);
         Assert.Equal(iTweenPath.GetPath("AR Anim")[0], At("CarSample"));
 
-        More("press=GetAR");
-        Assert.False(Get<tk2dButton>("CloseAR").enabled);
-        Assert.False(Get<tk2dButton>("RemoveAdsButton").enabled);
-        More("send=Main Camera:CloseAR");
+        Assert.Equal(2, More("network=off", "press=RemoveAdsButton", "press=RestorePurchasesAR").Split("[alert] No Network").Length - 1);
+        More("press=CloseAR");
         Near(0f, At(Cam).y);
-        More("send=Main Camera:ARPurchaseOK", "send=Main Camera:PurchaseOK");
-        Assert.Equal(14f, At("ARPurchaseOKScreen").y);
-        Assert.Equal(8f, At("PurchaseOKScreen").y);
         More("press=i_1");
         Assert.Equal(new Vector3(0, 0, -1), At("iMSG"));
         More("press=btnIOK");
         Assert.Equal(new Vector3(4, 4, -1), At("iMSG"));
-        Assert.Equal(2, More("network=off", "send=Main Camera:RemoveAds", "send=Main Camera:RestorePurchase").Split("[alert] No Network").Length - 1);
+        More("network=on", "press=btnGetAutoRepair", "press=GetAR");
+        Assert.False(Get<tk2dButton>("CloseAR").enabled);
+        Assert.False(Get<tk2dButton>("RemoveAdsButton").enabled);
 
         Run("Level_06", "wait=0.1");
         Game.PurchaseAutoRepair(false);
@@ -240,8 +237,6 @@ public class LevelEndIosTests
             Assert.Contains("[load] " + route[1], Route("Level_" + route[0], "LE_Old", "btnNext"));
         }
         Game.isInDrivingSchool = true;
-        Assert.Contains("[load] DrivingSchool_itouch", More("Level_503", "wait=0.1", "load=LE_Old", "wait=0.02", "send=Main Camera:NextLevel", "wait=0.02"));
-        Assert.Equal(504, Game.TestNotUnlocked);
         ScoreManager.SetScoreFor(501, 0f, 1);
         Assert.Contains("[load] Level_502", Route("Level_501", "LE_Old", "btnNext"));
         Assert.Contains("[load] Level_07", Route("Level_07", "LE_Old", "btnRetry"));

@@ -24,18 +24,18 @@ public class LevelExtrasTests
         string output = More("wait=1", "press=Play", "wait=0.1");
         Assert.Contains("[load] Level_33", output);
         Assert.True(Get("RememberToLetGoTo").activeSelf);
-        output = More("send=Main Camera:NextLevel", "wait=1.1");
+        output = More("send=Main Camera:Parked", "wait=1", "press=Play", "wait=1.1");
         Assert.Contains("[load] Level_44", output);
         Assert.True(Get("TurnRightAndAccelerate").activeSelf);
         Assert.Equal(100f, At("SteeringWheel").x);
-        output = More("send=Main Camera:NextLevel", "wait=0.02");
+        output = More("send=Main Camera:Parked", "wait=1", "press=Play", "wait=0.02");
         Assert.Contains("[load] Level_02", output);
 
         Run("Level_44", "wait=0.1", "send=Main Camera:Parked", "wait=0.8");
         Assert.True(ScoreManager.IsLevelUnlocked(2));
         Assert.Equal(1, LE.winCount);
 
-        Run("Level_33", "wait=0.1", "send=Main Camera:LevelSelect", "wait=0.02");
+        Run("Level_33", "wait=0.1", "press=btnPause", "press=LevelSelect", "wait=0.02");
         Assert.Null(Get("Music"));
 
         Run("Level_55", "wait=0.1");

@@ -76,7 +76,7 @@ public class LevelTests
         Assert.False(Get("321Go").activeSelf);
         Assert.NotEqual(Scenes.CarStart.x + 0.1f, At("GhostEngineFront").x);
 
-        More("send=Main Camera:Retry", "wait=4");
+        More("press=btnPause", "press=Retry", "wait=4");
         Assert.True(Play.g_Go321Done);
         Assert.Equal(0, Get<iTweenEvent>("3").timesPlayed);
     }
@@ -232,7 +232,7 @@ public class LevelTests
         Assert.Contains("[load] Level_03", output);
         Assert.True(Play.g_isGo321Shown);
         Assert.Equal(1f, Time.timeScale);
-        output = More("wait=0.1", "send=Main Camera:LevelSelect", "wait=0.02");
+        output = More("wait=0.1", "press=btnPause", "press=LevelSelect", "wait=0.02");
         Assert.Contains("[load] LevelSelect_Android", output);
 
         Run("Level_03", AfterGo, "app=pause");

@@ -1,5 +1,5 @@
 // The rules of the game's own classes that the jobs rest on: best scores and unlocking, the network check,
-// and no ads once they are removed.
+// no ads once they are removed, and no purchase through the start's steps.
 using UnityEngine;
 using Xunit;
 using static World;
@@ -54,5 +54,15 @@ public class RuleTests
         Assert.Contains("[load] LevelEnd_Android", output);
         Assert.DoesNotContain("[ad] interstitial", output);
         Assert.DoesNotContain("[ad] banner parking_battles_banner", output);
+    }
+
+    [Fact]
+    public void StepsPassNoPurchaseGate()
+    {
+        string output = Run("Level_23", "wait=0.1", "load=LevelEnd", "wait=0.02", "send=Main Camera:ReceiptValidatedFor:com.ralnovan.parkingfrenzy2.autorepair",
+            "send=Main Camera:ReceiptValidatedFor:com.ralnovan.parkingfrenzy2.removeads", "send=Main Camera:ToggleAutoRepair", "press=btnRate", "press=btnCloseLoveUs", "press=btnToggleAutoRepair");
+        Assert.Contains("[send] Main Camera:ToggleAutoRepair refused", output);
+        Assert.Contains("[press] btnToggleAutoRepair is not shown", output);
+        Assert.False(Game.AutoRepairPurchased || Game.AutoRepairActive || Game.IsRemoveAdsPurchased);
     }
 }
