@@ -49,8 +49,7 @@ public static class Host
             case "load": Engine.LoadScene(value); break;
             case "press":
                 tk2dButton button = Object(value).GetComponent<tk2dButton>();
-                if (button.renderer != null && !button.renderer.enabled) Engine.Print("[press] " + value + " is not shown");
-                else if (!button.Press()) Engine.Print("[press] " + value + " is disabled");
+                if (!button.Press()) Engine.Print("[press] " + value + (button.Shown ? " is disabled" : " is not shown"));
                 Engine.Frame();
                 break;
             case "key":

@@ -72,10 +72,13 @@ public class tk2dButton : MonoBehaviour
     public GameObject targetObject;
     public string messageName = string.Empty;
 
+    // Its renderer is on; a button without one is shown by its object alone.
+    public bool Shown { get { return renderer == null || renderer.enabled; } }
+
     // The host's touch: the message goes out only while the button is enabled and shown.
     public bool Press()
     {
-        if (!enabled || !gameObject.activeInHierarchy || !targetObject) return false;
+        if (!enabled || !Shown || !gameObject.activeInHierarchy || !targetObject) return false;
         targetObject.SendMessage(messageName);
         return true;
     }
