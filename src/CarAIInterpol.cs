@@ -163,7 +163,7 @@ public class CarAIInterpol : MonoBehaviour
 		
 		m_currentPoint 	= iTween.PointOnPath(m_pathToTravel, m_fPercentage += (m_fSpeed * 0.01f));
 		
-		m_nextPoint 	= iTween.PointOnPath(m_pathToTravel, m_fPercentage);
+		m_nextPoint 	= iTween.PointOnPath(m_pathToTravel, m_fPercentage + (m_fSpeed * 0.01f));
 		
 		Debug.Log("---------get next point Ai");
 		
@@ -188,7 +188,7 @@ public class CarAIInterpol : MonoBehaviour
 	private void FixedUpdate() 
 	{
 		
-		if(m_bIsPaused || m_bHasReachedDestination)	
+		if(m_bIsPaused || m_bHasReachedDestination || m_bIsStopped)	
 			return;
 		
 		

@@ -236,7 +236,7 @@ public class CarAIItween : MonoBehaviour {
             return;
         }
 
-        if (m_bIsPaused || m_bHasReachedDestination )
+        if (m_bIsPaused || m_bHasReachedDestination || m_bIsStopped)
         { 
             return; 
         }

@@ -139,7 +139,7 @@ public class CarAINew : MonoBehaviour {
     public Transform temp;
     void FixedUpdate()
     {
-        if (m_bIsPaused || m_bHasReachedDestination)
+        if (m_bIsPaused || m_bHasReachedDestination || m_bIsStopped)
         { return; }
 
         transform.Rotate(new Vector3(0, 0, 1), -270);

@@ -215,7 +215,7 @@ public class CarAI___ : MonoBehaviour {
 			return;
 		}
 
-		if(m_bIsPaused || m_bHasReachedDestination)
+		if(m_bIsPaused || m_bHasReachedDestination || m_bIsStopped)
 			return;
 
 		m_nextPoint.z = transform.position.z;

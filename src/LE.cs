@@ -419,12 +419,12 @@ public class LE : MonoBehaviour
             str.Append("http://bit.ly/parkingbattles_andr");
 
             EtceteraAndroid.showEmailComposer(string.Empty, "That parking space is mine!", str.ToString(), false);
+            FlurryAndroid.logEvent("Email Share");
         }
         else
         {
             Game.NoNetworkAvailable();
         }
-        FlurryAndroid.logEvent("Email Share");
     }
 
     void OnApplicationPause(bool paused)

@@ -72,7 +72,7 @@ public class LE_Old : MonoBehaviour
 	{
 		if (Game.isWrecked)
 		{
-			LE.WinCounter = 0;
+			LE_Old.WinCounter = 0;
 			if (Play.LevelNum >= 501 && Play.LevelNum <= 510)
 			{
 				LE_Old.TestWinCounter = 0;

@@ -336,7 +336,7 @@ public class LevelEnd : MonoBehaviour {
 		GameObject.Find("btnG2W").GetComponent<tk2dButton>().enabled = !enable;
 		GameObject.Find("btnLevelSelect").GetComponent<tk2dButton>().enabled = !enable;
 		GameObject.Find("btnRetry").GetComponent<tk2dButton>().enabled = !enable;
-		GameObject.Find("btnNext").GetComponent<tk2dButton>().enabled = !enable && ScoreManager.isNextLevelUnlocked(Play.LevelNum+1);
+		GameObject.Find("btnNext").GetComponent<tk2dButton>().enabled = !enable && ScoreManager.isNextLevelUnlocked(Play.LevelNum);
 		GameObject.Find("btnRate").GetComponent<tk2dButton>().enabled = !enable;
 		
 		GameObject.Find("btnRemoveAdsNewAR").GetComponent<tk2dButton>().enabled = !enable;
@@ -458,7 +458,7 @@ public class LevelEnd : MonoBehaviour {
 		GameObject.Find("btnG2W").GetComponent<tk2dButton>().enabled = !b;
 		GameObject.Find("btnLevelSelect").GetComponent<tk2dButton>().enabled = !b;
 		GameObject.Find("btnRetry").GetComponent<tk2dButton>().enabled = !b;
-		GameObject.Find("btnNext").GetComponent<tk2dButton>().enabled = !b && ScoreManager.isNextLevelUnlocked(Play.LevelNum+1);
+		GameObject.Find("btnNext").GetComponent<tk2dButton>().enabled = !b && ScoreManager.isNextLevelUnlocked(Play.LevelNum);
 		GameObject.Find("btnRate").GetComponent<tk2dButton>().enabled = !b;
 
 		GameObject.Find("btnRemoveAdsNewAR").GetComponent<tk2dButton>().enabled = !b;
@@ -482,7 +482,7 @@ public class LevelEnd : MonoBehaviour {
 		GameObject.Find("btnG2W").GetComponent<tk2dButton>().enabled = !b;
 		GameObject.Find("btnLevelSelect").GetComponent<tk2dButton>().enabled = !b;
 		GameObject.Find("btnRetry").GetComponent<tk2dButton>().enabled = !b;
-		GameObject.Find("btnNext").GetComponent<tk2dButton>().enabled = !b && ScoreManager.isNextLevelUnlocked(Play.LevelNum+1);
+		GameObject.Find("btnNext").GetComponent<tk2dButton>().enabled = !b && ScoreManager.isNextLevelUnlocked(Play.LevelNum);
 		GameObject.Find("btnRate").GetComponent<tk2dButton>().enabled = !b;
 
 		GameObject.Find("btnRemoveAdsNewAR").GetComponent<tk2dButton>().enabled = !b;
@@ -701,7 +701,7 @@ public class LevelEnd : MonoBehaviour {
 		GameObject.Find("btnG2W").GetComponent<tk2dButton>().enabled = !enable;
 		GameObject.Find("btnLevelSelect").GetComponent<tk2dButton>().enabled = !enable;
 		GameObject.Find("btnRetry").GetComponent<tk2dButton>().enabled = !enable;
-		GameObject.Find("btnNext").GetComponent<tk2dButton>().enabled = !enable && ScoreManager.isNextLevelUnlocked(Play.LevelNum+1);
+		GameObject.Find("btnNext").GetComponent<tk2dButton>().enabled = !enable && ScoreManager.isNextLevelUnlocked(Play.LevelNum);
 		GameObject.Find("btnRate").GetComponent<tk2dButton>().enabled = !enable;
 		
 		GameObject.Find("btnRemoveAdsNewAR").GetComponent<tk2dButton>().enabled = !enable;

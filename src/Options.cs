@@ -511,7 +511,7 @@ public class Options : MonoBehaviour
 		Debug.Log( "askForReviewWillOpenMarketEvent" );
 		testME = "Open Market n  Revievw it";
 		
-		Application.OpenURL("askforre");
+		Application.OpenURL("market://details?id=com.ralnovan.parkingbattles");
 	}	
 	#endregion Events montioring and eyeball-temporaryVerified
 	//---------------

@@ -1574,7 +1574,10 @@ public class Play : MonoBehaviour
                 }
                 else
                 {
-                    parkingslot.transform.position = slotsToPark[UnityEngine.Random.Range(0, slotsToPark.Count)].transform.position + new Vector3(0,0, -0.01f);
+                    Vector3 parkedIn = parkingslot.transform.position;
+                    do
+                        parkingslot.transform.position = slotsToPark[UnityEngine.Random.Range(0, slotsToPark.Count)].transform.position + new Vector3(0,0, -0.01f);
+                    while (parkingslot.transform.position == parkedIn && slotsToPark.Count > 1);
                     isParked = false;
                     Game.isCarParked = false;
                     parkingslot.GetComponent<tk2dAnimatedSprite>().Play();
@@ -1636,7 +1639,7 @@ public class Play : MonoBehaviour
     {
         iTweenPath.ClearAll();
 
-        if (LevelNum > 1 && levelNum < 30)
+        if (LevelNum > 1 && levelNum < 30 || levelNum > 500)
         {
 			if (!m_IsTutorial)
 			{

@@ -242,7 +242,7 @@ public class LevelEndAndroidTests
         EtceteraAndroid.askForReviewNow("Love it!", "Please rate us 5 Stars!", false);
         Assert.Contains("[review] Please Rate Us!", More("answer=later"));
         EtceteraAndroid.askForReviewNow("Love it!", "Please rate us 5 Stars!", false);
-        Assert.Contains("[url] askforre", More("answer=rate"));
+        Assert.Contains("[url] market://details?id=com.ralnovan.parkingbattles", More("answer=rate"));
         Assert.Contains("[quit]", More("key=Escape", "answer=Yes"));
     }
 }

@@ -110,10 +110,9 @@ public class LevelEndIosTests
         Assert.Contains("[url] " + GameConstants.ITUNES_URL, output);
         Assert.Equal(6f, At("Rate Us Screen").x);
         Assert.True(Get<tk2dButton>("btnRetry").enabled);
-        Assert.False(Get<tk2dButton>("btnNext").enabled);
-        ScoreManager.SetScoreFor(7, 0f, 1);
-        More("press=btnRate", "press=btnCloseLoveUs");
         Assert.True(Get<tk2dButton>("btnNext").enabled);
+        Lost("Level_06", "LevelEnd", "press=btnRate", "press=btnCloseLoveUs");
+        Assert.False(Get<tk2dButton>("btnNext").enabled);
         Assert.Contains("[url] http://www.promo.example/ios_promo/pns/parking-frenzy.html", More("press=btnG2W"));
         Game.isIpad = true;
         Assert.Contains("parking-frenzy-ipad.html", More("press=btnG2W"));

@@ -55,8 +55,9 @@ public class LevelExtrasTests
         Assert.Null(Get("StartPopup"));
         Near(1.78f, Local("ParkingSlotAnim").x);
         Assert.False(Game.isCarParked);
-        More("wait=0.4", "send=Main Camera:Parked", "wait=0.8");
+        More("wait=0.4");
         Assert.Equal(5f, Local("PR_1").y);
+        Assert.Contains("[load] LevelEnd_Android", More("send=Main Camera:Parked", "wait=0.8"));
         Assert.True(Game.isCarParked);
         Assert.True(ScoreManager.isNextLevelUnlocked(502));
 
@@ -139,7 +140,12 @@ public class LevelExtrasTests
         Assert.Equal(Vector3.zero, wheel.rigidbody.velocity);
         More("send=GhostCar:Resume", "wait=1.5");
         Assert.NotEqual(Vector3.zero, wheel.rigidbody.velocity);
+        More("place=GhostCar:0.1,-1.1", "wait=0.5");
+        Assert.NotEqual(0f, wheel.localEulerAngles.z);
         More("send=GhostCar:OnTriggerExit:Level_1");
         Assert.True(At("GhostCar").z < -0.5f);
+
+        More("send=GhostCar:stopAI", "send=GhostCar:OnCollisionEnter:Wall", "wait=1.5");
+        Assert.Equal(Vector3.zero, wheel.rigidbody.velocity);
     }
 }
