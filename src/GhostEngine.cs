@@ -30,7 +30,7 @@ public class GhostEngine : MonoBehaviour {
 	private float REVERSE_SPEED = 0.02f;
 	private float LOOK_AT_OFFSET = 0.02f;
 
-	private float val = 30f;
+	private float m_currentTimeToTake = 30f;
 	private bool m_Accelarting = true;
 	private float time_for_accelaration = 0.2f;
 	private float time_for_deaccelaration = 0.5f;
@@ -51,7 +51,7 @@ public class GhostEngine : MonoBehaviour {
 		m_pathToTravel = path.nodes.ToArray ();
 		m_pathToTravel[0] = this.transform.position;
 		m_PathType = _PathType;
-		val = 50.0f;
+		m_currentTimeToTake = 50.0f;
 		m_fPercentage = 0.0f;
 		m_timeToTake = _time;
 	}
@@ -83,24 +83,24 @@ public class GhostEngine : MonoBehaviour {
 	
 	private void GetNextPoint(){
 		if (m_Accelarting){
-			val = Mathf.Lerp(val, m_timeToTake, Time.deltaTime/time_for_accelaration);
-			if (Mathf.Abs(val - m_timeToTake) <= 0.01f){
+			m_currentTimeToTake = Mathf.Lerp(m_currentTimeToTake, m_timeToTake, Time.deltaTime/time_for_accelaration);
+			if (Mathf.Abs(m_currentTimeToTake - m_timeToTake) <= 0.01f){
 				m_Accelarting = false;
 			}
 		}
 		if (m_PathType == CarAI.PathType.E_CRASH_FORWARD || m_PathType == CarAI.PathType.E_CRASH_REVERSE){
 			if (m_fPercentage >= 0.8f){
-				val = Mathf.Lerp(val, m_timeToTake*0.100000024f, Time.deltaTime);
+				m_currentTimeToTake = Mathf.Lerp(m_currentTimeToTake, m_timeToTake*0.1f, Time.deltaTime);
 			}
 		}
 
 		if (m_PathType == CarAI.PathType.E_REVERSE || m_PathType == CarAI.PathType.E_NONE){
 			if (m_fPercentage >= 0.95f){
-				val = Mathf.Lerp(val, 30, Time.deltaTime/time_for_deaccelaration);
+				m_currentTimeToTake = Mathf.Lerp(m_currentTimeToTake, 30, Time.deltaTime/time_for_deaccelaration);
 			}
 		}
-		m_currentPoint = iTween.PointOnPath(m_pathToTravel,m_fPercentage += Time.deltaTime/val);   
-		m_nextPoint = iTween.PointOnPath(m_pathToTravel,m_fPercentage + Time.deltaTime/val);
+		m_currentPoint = iTween.PointOnPath(m_pathToTravel,m_fPercentage += Time.deltaTime/m_currentTimeToTake);   
+		m_nextPoint = iTween.PointOnPath(m_pathToTravel,m_fPercentage + Time.deltaTime/m_currentTimeToTake);
 	}
 	
 	private Vector3 GetPointOnPath(float perc_){
@@ -123,8 +123,6 @@ public class GhostEngine : MonoBehaviour {
 
 		m_currentPoint.z = transform.position.z;
 		m_nextPoint.z= transform.position.z;
-		float angle = 0f;
-		Vector3 relative = transform.InverseTransformPoint(m_nextPoint);
 		
 		updateEngine ();
 	}
