@@ -30,7 +30,7 @@ public class CarAIInterpol : MonoBehaviour
 	private float m_MinVelocity = 300f;
 	private float m_MaxVelocity = 600f;
 	
-	private int i=0;
+	private int pathCounter=0;
 	
 	public Transform temp;
 	
@@ -131,7 +131,7 @@ public class CarAIInterpol : MonoBehaviour
 	{
 		Random.seed = (int)Time.time;
 		
-		m_currentPath = m_paths[i++%m_paths.Count];
+		m_currentPath = m_paths[pathCounter++%m_paths.Count];
 		
 		m_pathToTravel = m_currentPath.nodes.ToArray();
 		

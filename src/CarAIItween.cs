@@ -43,7 +43,7 @@ public class CarAIItween : MonoBehaviour {
     private bool m_bGhostCarReached;
     float time;
 
-    int j;
+    int nextPointIndex;
     int i;
 
     // Use this for initialization
@@ -160,19 +160,19 @@ public class CarAIItween : MonoBehaviour {
     {
         Random.seed = (int)(Time.time);
         
-        int idx = (int)System.DateTime.Now.Second%m_paths.Count;
+        int idx = System.DateTime.Now.Second%m_paths.Count;
         
         m_currentPath = m_paths[idx];
         Debug.Log("-------------------------------- I : " + idx + "Time.time:: " + System.DateTime.Now.Second);
         m_pathToTravel = m_currentPath.nodes.ToArray();
         m_fPercentage = 0;
-        j = 0;
+        nextPointIndex = 0;
         
     }
 
     public void startAI()
     {
-        j = 0;
+        nextPointIndex = 0;
         m_bIsPaused = false;
         m_bHasReachedDestination = false;
         m_bIsStopped = false;
@@ -193,13 +193,13 @@ public class CarAIItween : MonoBehaviour {
 
     Vector3 GetNextPoint()
     {
-        if (j < m_pathToTravel.Length)
+        if (nextPointIndex < m_pathToTravel.Length)
         {
-            return m_pathToTravel[j++];
+            return m_pathToTravel[nextPointIndex++];
         }
         else
         {
-            j++;
+            nextPointIndex++;
             return Vector3.zero;
         }
     }
@@ -218,7 +218,7 @@ public class CarAIItween : MonoBehaviour {
     //Translates in X axis
     void GhostComingIn()
     {
-        transform.Translate((float)(Time.deltaTime / 5.0f), 0f, 0); 
+        transform.Translate(Time.deltaTime / 5.0f, 0f, 0); 
         if (Mathf.Abs((transform.position.x - GameObject.Find("Car").transform.position.x))<=0.01f)
         {
             m_bGhostCarReached = true;

@@ -89,16 +89,16 @@ public class CarAINew : MonoBehaviour {
 
         Random.seed = (int)(Time.time);
         
-        m_currentPath = m_paths[i++ % m_paths.Count];
+        m_currentPath = m_paths[pathCounter++ % m_paths.Count];
         m_pathToTravel = m_currentPath.nodes.ToArray();
         m_fPercentage = 0;
-        j = 0;
+        nextPointIndex = 0;
         
     }
 
     public void startAI()
     {
-        j = 0;
+        nextPointIndex = 0;
         m_bIsPaused = false;
         m_bHasReachedDestination = false;
         m_bIsStopped = false;
@@ -109,18 +109,18 @@ public class CarAINew : MonoBehaviour {
         StartCoroutine("Delay", 1.0f);
     }
 
-    int j = 0;
+    int nextPointIndex = 0;
 
-    int i= 0;
+    int pathCounter= 0;
     Vector3 GetNextPoint()
     {
-        if (j < m_pathToTravel.Length)
+        if (nextPointIndex < m_pathToTravel.Length)
         {
-            return m_pathToTravel[j++];
+            return m_pathToTravel[nextPointIndex++];
         }
         else
         {
-            j++;
+            nextPointIndex++;
             return Vector3.zero;
         }
     }
@@ -196,7 +196,7 @@ public class CarAINew : MonoBehaviour {
             attempts = 0;
         }
 
-        if (j > m_pathToTravel.Length)
+        if (nextPointIndex > m_pathToTravel.Length)
         {
             m_bHasReachedDestination = true;
             g_TimeTaken = Time.timeSinceLevelLoad;

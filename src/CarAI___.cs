@@ -49,7 +49,7 @@ public class CarAI___ : MonoBehaviour {
 	private bool m_bGhostCarReached;
 
 	private float time;
-	private int j;
+	private int nextPointIndex;
 	private int i;
 	private int attempts;
 	private bool collisionWork;
@@ -106,49 +106,49 @@ public class CarAI___ : MonoBehaviour {
 	}
 	
 	private void IgnoreCollision(){
-		Collider[] coll1 = new Collider[5];
-		Collider[] coll2 = new Collider[5];
+		Collider[] aiCollider = new Collider[5];
+		Collider[] carCollider = new Collider[5];
 		
-		coll1[0] = this.gameObject.collider;
-		coll1[1] = FrontLeftWheel.collider;
-		coll1[2] = FrontRightWheel.collider;
-		coll1[3] = RearLeftWheel.collider;
-		coll1[4] = RearRightWheel.collider;
+		aiCollider[0] = this.gameObject.collider;
+		aiCollider[1] = FrontLeftWheel.collider;
+		aiCollider[2] = FrontRightWheel.collider;
+		aiCollider[3] = RearLeftWheel.collider;
+		aiCollider[4] = RearRightWheel.collider;
 
 		GameObject car = GameObject.Find("Car");
-		coll2[0] = car.collider;
-		coll2[1] = GameObject.Find("LeftWheel").collider;
-		coll2[2] = GameObject.Find("Rear_Left").collider;
-		coll2[3] = GameObject.Find("Rear_Right").collider;
-		coll2[4] = GameObject.Find("RightWheel").collider;
+		carCollider[0] = car.collider;
+		carCollider[1] = GameObject.Find("LeftWheel").collider;
+		carCollider[2] = GameObject.Find("Rear_Left").collider;
+		carCollider[3] = GameObject.Find("Rear_Right").collider;
+		carCollider[4] = GameObject.Find("RightWheel").collider;
 
 		for(int i=0;i<5;i++){
 			for(int j=0;j<5;j++){
-				Physics.IgnoreCollision(coll1[i], coll2[j]);
+				Physics.IgnoreCollision(aiCollider[i], carCollider[j]);
 			}
 		}
 	}
 
 	private void IgnoreCollisionWithtrafficCars(){
-		Collider[] coll1 = new Collider[5];
-		Collider[][] coll2 = null;
-		coll1[0] = this.gameObject.collider;
-		coll1[1] = FrontLeftWheel.collider;
-		coll1[2] = FrontRightWheel.collider;
-		coll1[3] = RearLeftWheel.collider;
-		coll1[4] = RearRightWheel.collider;
+		Collider[] aiCollider = new Collider[5];
+		Collider[][] trafficCarColliders = null;
+		aiCollider[0] = this.gameObject.collider;
+		aiCollider[1] = FrontLeftWheel.collider;
+		aiCollider[2] = FrontRightWheel.collider;
+		aiCollider[3] = RearLeftWheel.collider;
+		aiCollider[4] = RearRightWheel.collider;
 		GameObject[] trafficCars = GameObject.FindGameObjectsWithTag("AICAR");
 		int i = 0;
 		int j = 0;
-		coll2 = new Collider[trafficCars.Length][];
-		foreach(GameObject d in trafficCars){
-			coll2[i++] = d.GetComponentsInChildren<Collider>();
+		trafficCarColliders = new Collider[trafficCars.Length][];
+		foreach(GameObject car in trafficCars){
+			trafficCarColliders[i++] = car.GetComponentsInChildren<Collider>();
 		}
 
 		for(int k=0;k<5;k++){
 			for(int n=0;n<trafficCars.Length;n++){
-				Physics.IgnoreCollision(coll1[k], coll2[n][0]);
-				Physics.IgnoreCollision(coll1[k], coll2[n][1]);
+				Physics.IgnoreCollision(aiCollider[k], trafficCarColliders[n][0]);
+				Physics.IgnoreCollision(aiCollider[k], trafficCarColliders[n][1]);
 			}
 		}
 	}
@@ -160,11 +160,11 @@ public class CarAI___ : MonoBehaviour {
 		Debug.Log("-------------------------------- I : "+i+"Time.time:: "+System.DateTime.Now.Second);
 		m_pathToTravel = m_currentPath.nodes.ToArray ();
 		m_fPercentage = 0.0f;
-		j = 0;
+		nextPointIndex = 0;
 	}
 	
 	public void startAI(){
-		j=0;
+		nextPointIndex=0;
 		m_bIsPaused = false;
 		m_bHasReachedDestination = false;
 		m_bIsStopped = false;
@@ -180,11 +180,11 @@ public class CarAI___ : MonoBehaviour {
 	}
 	
 	private Vector3 GetNextPoint(){
-		if (j < m_pathToTravel.Length) 	{
-			return m_pathToTravel [j++];
+		if (nextPointIndex < m_pathToTravel.Length) 	{
+			return m_pathToTravel [nextPointIndex++];
 		}
 		else{ 
-			j++;
+			nextPointIndex++;
 			return Vector3.zero;
 		}
 	}
