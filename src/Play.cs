@@ -85,7 +85,7 @@ public class Play : MonoBehaviour
 
     GameObject parkingslot, arrow, arrowContainer;
 
-    String testME = string.Empty;
+    String lastDialogEvent = string.Empty;
     Transform BGCubes;
 
     private static float okClickTime;
@@ -343,7 +343,7 @@ public class Play : MonoBehaviour
         okClickTime = 0f;
 
         if (m_IsTutorial) {
-            FlurryAndroid.logEvent(string.Format("Start Level 1"));
+            FlurryAndroid.logEvent("Start Level 1");
         } else {
             FlurryAndroid.logEvent(string.Format("Start Level {0:00}", LevelNum));
         }
@@ -598,16 +598,16 @@ public class Play : MonoBehaviour
         }
         #endregion
 
-        GameObject go = GameObject.Find("Failed");
-        GameObject go1 = GameObject.Find("WellDone");
+        GameObject failed = GameObject.Find("Failed");
+        GameObject wellDone = GameObject.Find("WellDone");
 
-        if ((go != null))
+        if (failed != null)
         {
-            Destroy(go);
+            Destroy(failed);
         }
-        if ((go1 != null))
+        if (wellDone != null)
         {
-            Destroy(go1);
+            Destroy(wellDone);
         }
 
         if (string.IsNullOrEmpty(Game.SELECTED_CAR))
@@ -1000,14 +1000,6 @@ public class Play : MonoBehaviour
 
     void FixedUpdate()
     {
-        if (levelBG)
-        {
-            Vector3 center = levelBG.GetComponent<MeshFilter>().mesh.bounds.center + levelBG.transform.position;
-            Vector3 extents = levelBG.GetComponent<MeshFilter>().mesh.bounds.extents;
-        }
-
-
-
         perfCounter = (perfCounter + 1) % 16;
         if (perfCounter == 0 && levelNum > 1 && levelNum < 30)
         {
@@ -1089,11 +1081,11 @@ public class Play : MonoBehaviour
 
     void PanCamNew()
     {
-        float xSmbuilder = panvelocity.x;
-        float ySmbuilder = panvelocity.y;
-        float posX = Mathf.SmoothDamp(myTransform.position.x, carTransform.position.x, ref xSmbuilder, 0.3f);
-        float posY = Mathf.SmoothDamp(myTransform.position.y, carTransform.position.y, ref ySmbuilder, 0.3f);
-        panvelocity = new Vector2(xSmbuilder, ySmbuilder); 
+        float xVelocity = panvelocity.x;
+        float yVelocity = panvelocity.y;
+        float posX = Mathf.SmoothDamp(myTransform.position.x, carTransform.position.x, ref xVelocity, 0.3f);
+        float posY = Mathf.SmoothDamp(myTransform.position.y, carTransform.position.y, ref yVelocity, 0.3f);
+        panvelocity = new Vector2(xVelocity, yVelocity); 
          
         if(posX < CamBounds.x)
             myTransform.position = new Vector3(CamBounds.x, carTransform.position.y, myTransform.position.z);
@@ -1139,7 +1131,6 @@ public class Play : MonoBehaviour
     }
     IEnumerator myTimer()
     {
-        float time = Time.timeSinceLevelLoad - okClickTime;
         float val = 0;
         bool done = false;
         while (!done)
@@ -1189,14 +1180,14 @@ public class Play : MonoBehaviour
     void LeftRightArrowsStuff(bool isReverseTouched)
     {
         Touch touchInfo;
-        bool isLeftRightArrowTouched_1 = isGameObjectTouched("LeftArrow", out touchInfo);
-        bool isLeftRightArrowTouched_2 = isGameObjectTouched("RightArrow", out touchInfo);
+        bool isLeftArrowTouched = isGameObjectTouched("LeftArrow", out touchInfo);
+        bool isRightArrowTouched = isGameObjectTouched("RightArrow", out touchInfo);
 
-        leftGlow.renderer.enabled = isLeftRightArrowTouched_1;
-        rightGlow.renderer.enabled = isLeftRightArrowTouched_2;
+        leftGlow.renderer.enabled = isLeftArrowTouched;
+        rightGlow.renderer.enabled = isRightArrowTouched;
 
-        isLeftTouched = isLeftRightArrowTouched_1;
-        isRightTouched = isLeftRightArrowTouched_2;
+        isLeftTouched = isLeftArrowTouched;
+        isRightTouched = isRightArrowTouched;
 
         isLeftTouched = Input.GetAxis("Horizontal") < 0;
         isRightTouched = Input.GetAxis("Horizontal") > 0;
@@ -1204,7 +1195,7 @@ public class Play : MonoBehaviour
         #region Stop actions
         if (isStationary)
         {
-            if (isLeftRightArrowTouched_1 || isLeftRightArrowTouched_2)
+            if (isLeftArrowTouched || isRightArrowTouched)
             {
                 car.SendMessage("DontRotate");
             }
@@ -1334,9 +1325,6 @@ public class Play : MonoBehaviour
                 
                 delta = touchInfo.position - steeringStartPoint;
 
-                Vector3 worldPos = steeringWheel.transform.position.ToVector2().ToVector3() - Camera.mainCamera.ScreenToWorldPoint(new Vector3(touchInfo.position.x, touchInfo.position.y));
-                Vector3 localPos = steeringWheel.transform.InverseTransformPoint( Camera.mainCamera.ScreenToWorldPoint(new Vector3(touchInfo.position.x, touchInfo.position.y) ));
-                float temp = (localPos.x < 0 ? 1 : -1) * Vector3.Angle( new Vector3(worldPos.x, worldPos.y), Vector3.down);
                 Debug.Log(string.Format("Hit - {0}, Steering - {1}", hit.point, steeringWheel.transform.position));
                 int sensitivity = 180;
                 if(hit.point.x < steeringWheel.transform.position.x)
@@ -1718,8 +1706,6 @@ public class Play : MonoBehaviour
     {
 		g_isGo321Shown = true;
 		
-	    string[] buttonCaptions = {"Yes", "No"};
-
 		Time.timeScale = 1;
 		iTweenPath.ClearAll();
 
@@ -1738,8 +1724,6 @@ public class Play : MonoBehaviour
 
     void LevelSelect()
     {
-        string[] buttonCaptions = { "Yes", "No" };
-
         Time.timeScale = 1;
         iTweenPath.ClearAll();
         if (music)
@@ -1935,23 +1919,23 @@ public class Play : MonoBehaviour
     void alertCancelledEvent()
     {
         Debug.Log("alertCancelledEvent");
-        testME = "Not Now alert Cancelled ";
+        lastDialogEvent = "Not Now alert Cancelled ";
     }
     void askForReviewDontAskAgainEvent()
     {
         Debug.Log("askForReviewDontAskAgainEvent");
-         testME = "Dont Ask Again ";
+         lastDialogEvent = "Dont Ask Again ";
     }
     void askForReviewRemindMeLaterEvent()
     {
         Debug.Log("askForReviewRemindMeLaterEvent");
-        testME = "Remind Me Later";
+        lastDialogEvent = "Remind Me Later";
         EtceteraAndroid.askForReview(0, 0, 1, "Please Rate Us!", "It will really make us happy if you do...", false);
     }
     void askForReviewWillOpenMarketEvent()
     {
         Debug.Log("askForReviewWillOpenMarketEvent");
-        testME = "Open Market n  Revievw it";
+        lastDialogEvent = "Open Market n  Revievw it";
         Application.OpenURL("askforre"); 
               
     }
