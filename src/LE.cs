@@ -52,7 +52,7 @@ public class LE : MonoBehaviour
     private GameObject m_Loading;
 
     string currentScreen = string.Empty;
-    string testME = string.Empty;
+    string lastDialogEvent = string.Empty;
 
     IABPurchaseManager m_IABManager;
     public bool m_showingAutoRepairScreen = false;
@@ -164,19 +164,19 @@ public class LE : MonoBehaviour
         #region Init Win/Lose Panel
         if (Game.isWrecked)
         {
-			btnNextLevel = m_LosePanel.transform.FindChild("LosePanel").FindChild("Play").GetComponent<tk2dButton>() as tk2dButton;
+			btnNextLevel = m_LosePanel.transform.FindChild("LosePanel").FindChild("Play").GetComponent<tk2dButton>();
             if (!ScoreManager.isNextLevelUnlocked(Play.LevelNum))
                 btnNextLevel.enabled = false;
 
-			btnLevelSelect = m_LosePanel.transform.FindChild("LosePanel").FindChild("LevelSelect").GetComponent<tk2dButton>() as tk2dButton;
-			btnRetry = m_LosePanel.transform.FindChild("LosePanel").FindChild("Retry").GetComponent<tk2dButton>() as tk2dButton;
+			btnLevelSelect = m_LosePanel.transform.FindChild("LosePanel").FindChild("LevelSelect").GetComponent<tk2dButton>();
+			btnRetry = m_LosePanel.transform.FindChild("LosePanel").FindChild("Retry").GetComponent<tk2dButton>();
         }
         else
         {
-        ShareButton = m_WinPanel.transform.FindChild("Share") as Transform;
-        btnNextLevel = m_WinPanel.transform.FindChild("WinPanel").FindChild("Play").GetComponent<tk2dButton>() as tk2dButton;
-        btnLevelSelect = m_WinPanel.transform.FindChild("WinPanel").FindChild("LevelSelect").GetComponent<tk2dButton>() as tk2dButton;
-        btnRetry = m_WinPanel.transform.FindChild("WinPanel").FindChild("Retry").GetComponent<tk2dButton>() as tk2dButton;
+        ShareButton = m_WinPanel.transform.FindChild("Share");
+        btnNextLevel = m_WinPanel.transform.FindChild("WinPanel").FindChild("Play").GetComponent<tk2dButton>();
+        btnLevelSelect = m_WinPanel.transform.FindChild("WinPanel").FindChild("LevelSelect").GetComponent<tk2dButton>();
+        btnRetry = m_WinPanel.transform.FindChild("WinPanel").FindChild("Retry").GetComponent<tk2dButton>();
         }
         
         if (!btnNextLevel.enabled)
@@ -202,7 +202,7 @@ public class LE : MonoBehaviour
         {
             m_InfinityIcon.SetActive(false);
             m_txtAvailableAutoRepair.gameObject.SetActive(true);
-            m_txtAvailableAutoRepair.text = IABPurchaseManager.m_AvailableAutoRepair < 10 ? "0" + string.Format("{00:0}", IABPurchaseManager.m_AvailableAutoRepair).ToString() : string.Format("{00:0}", IABPurchaseManager.m_AvailableAutoRepair.ToString());
+            m_txtAvailableAutoRepair.text = IABPurchaseManager.m_AvailableAutoRepair < 10 ? "0" + string.Format("{00:0}", IABPurchaseManager.m_AvailableAutoRepair) : string.Format("{00:0}", IABPurchaseManager.m_AvailableAutoRepair.ToString());
         }
         m_txtAvailableAutoRepair.Commit();
     }
@@ -523,7 +523,7 @@ public class LE : MonoBehaviour
 	{
 	    Debug.Log( "alertButtonClickedEvent: " + positiveButton );
 
-        testME = positiveButton;
+        lastDialogEvent = positiveButton;
 
         if(positiveButton.Contains("Yes"))
         {
@@ -540,14 +540,14 @@ public class LE : MonoBehaviour
 	{
 	    Debug.Log( "alertCancelledEvent" );
 
-        testME = "Not Now alert Cancelled ";
+        lastDialogEvent = "Not Now alert Cancelled ";
 	}	
 	
 	void askForReviewDontAskAgainEvent()
 	{
 		Debug.Log( "askForReviewDontAskAgainEvent" );
 
-        testME = "Dont Ask Again ";
+        lastDialogEvent = "Dont Ask Again ";
 	}
 	
 	
@@ -555,7 +555,7 @@ public class LE : MonoBehaviour
 	{
 		Debug.Log( "askForReviewRemindMeLaterEvent" );
 
-        testME = "Remind Me Later";
+        lastDialogEvent = "Remind Me Later";
         Game.Later24hrs = true;
         Game.TimeSinceLastRateUs = Time.time;
 	}
@@ -565,7 +565,7 @@ public class LE : MonoBehaviour
 	{
 		Debug.Log( "askForReviewWillOpenMarketEvent" );
 
-        testME = "Open Market n  Revievw it";
+        lastDialogEvent = "Open Market n  Revievw it";
         Application.OpenURL("market://details?id=com.ralnovan.parkingbattles");
 	}
 }

@@ -19,9 +19,7 @@ public class Options : MonoBehaviour
 	public static bool g_LastScreenIsLevelEnd = false;
 	
 	public static int btnPauseCount = 0;
-	//temp
-	private string testME = string.Empty;
-	//-------------------
+	private string lastDialogEvent = string.Empty;
 
 	public tk2dSprite 	m_btnAudio,
 						m_btnG2W,
@@ -84,22 +82,22 @@ public class Options : MonoBehaviour
 		transform.position = new Vector3(0, 0, -10);
 
         m_ScreenObjects     = new GameObject[7];
-		m_ScreenObjects[0]  = GameObject.Find("Options");
-		m_ScreenObjects[1]  = GameObject.Find("Settings");
-		m_ScreenObjects[2]  = GameObject.Find("RemoveAds");
-		m_ScreenObjects[3]  = GameObject.Find("RemoveAdsPurcheased");
-		m_ScreenObjects[4]  = GameObject.Find("RestorePurchases");
-		m_ScreenObjects[5]  = GameObject.Find("AutoRepairs");
-		m_ScreenObjects[6]  = GameObject.Find("BuyAutoRepair");
+		m_ScreenObjects[SCREEN_OPTIONSCREEN] = GameObject.Find("Options");
+		m_ScreenObjects[SCREEN_SETTINGS] = GameObject.Find("Settings");
+		m_ScreenObjects[SCREEN_REMOVEADS] = GameObject.Find("RemoveAds");
+		m_ScreenObjects[SCREEN_REMOVEADSPURCHASED] = GameObject.Find("RemoveAdsPurcheased");
+		m_ScreenObjects[SCREEN_RESTOREPURCHASES] = GameObject.Find("RestorePurchases");
+		m_ScreenObjects[SCREEN_BUY_AUTOREPAIRS] = GameObject.Find("AutoRepairs");
+		m_ScreenObjects[SCREEN_HOME] = GameObject.Find("BuyAutoRepair");
 
         m_ScreenPos       	= new Vector3[7];
-        m_ScreenPos[0]    	= new Vector3( 0, 0, 0);
-        m_ScreenPos[2]    	= new Vector3(-5, 0, 0);
-        m_ScreenPos[3]		= new Vector3(-10, 0, 0);			
-        m_ScreenPos[4]		= new Vector3( 0, 5, 0);
-        m_ScreenPos[1]    	= new Vector3( 5, 0, 0);
-        m_ScreenPos[5]    	= new Vector3( 0,-5, 0);
-		m_ScreenPos[6]    	= new Vector3(-5, 0, 0);
+        m_ScreenPos[SCREEN_OPTIONSCREEN] = new Vector3( 0, 0, 0);
+        m_ScreenPos[SCREEN_REMOVEADS] = new Vector3(-5, 0, 0);
+        m_ScreenPos[SCREEN_REMOVEADSPURCHASED] = new Vector3(-10, 0, 0);
+        m_ScreenPos[SCREEN_RESTOREPURCHASES] = new Vector3( 0, 5, 0);
+        m_ScreenPos[SCREEN_SETTINGS] = new Vector3( 5, 0, 0);
+        m_ScreenPos[SCREEN_BUY_AUTOREPAIRS] = new Vector3( 0,-5, 0);
+		m_ScreenPos[SCREEN_HOME] = new Vector3(-5, 0, 0);
 
         ChangeScreenTo(SCREEN_HOME);
 		m_btnAudio.spriteId = m_btnAudio.GetSpriteIdByName("Sound_" + ((Game.soundsEnabled == true)?"on":"off"));
@@ -165,7 +163,7 @@ public class Options : MonoBehaviour
 			}else{
 				m_InfinityIcon.SetActive(false);
 				m_txtAvailableAutoRepair.gameObject.SetActive(true);	
-				m_txtAvailableAutoRepair.text = (IABPurchaseManager.m_AvailableAutoRepair < 10) ? "0" + string.Format("{00:0}", IABPurchaseManager.m_AvailableAutoRepair).ToString() : string.Format("{00:0}", IABPurchaseManager.m_AvailableAutoRepair.ToString());
+				m_txtAvailableAutoRepair.text = (IABPurchaseManager.m_AvailableAutoRepair < 10) ? "0" + string.Format("{00:0}", IABPurchaseManager.m_AvailableAutoRepair) : string.Format("{00:0}", IABPurchaseManager.m_AvailableAutoRepair.ToString());
 				}
 			m_txtAvailableAutoRepair.Commit();
 			}
@@ -442,8 +440,7 @@ public class Options : MonoBehaviour
 			}
 		}
 		
-	//tempAlerts
-	#region Events montioring and eyeball-temporaryVerified
+	#region EtceteraAndroidManager Events
 	void OnEnable()
 	{
 		// Listen to all impoertant events
@@ -470,7 +467,7 @@ public class Options : MonoBehaviour
 	void alertButtonClickedEvent( string positiveButton )
 	{
 		Debug.Log( "alertButtonClickedEvent: " + positiveButton );
-		testME = positiveButton;
+		lastDialogEvent = positiveButton;
 		
 	if(positiveButton.Contains("Yes"))
 		{
@@ -487,20 +484,20 @@ public class Options : MonoBehaviour
 	void alertCancelledEvent()
 	{
 		Debug.Log( "alertCancelledEvent" );
-		testME = "Not Now alert Cancelled ";
+		lastDialogEvent = "Not Now alert Cancelled ";
 	}
 	
 	void askForReviewDontAskAgainEvent()
 	{
 		Debug.Log( "askForReviewDontAskAgainEvent" );
-		testME = "Dont Ask Again ";
+		lastDialogEvent = "Dont Ask Again ";
 	}
 	
 	
 	void askForReviewRemindMeLaterEvent()
 	{
 		Debug.Log( "askForReviewRemindMeLaterEvent" );
-		testME = "Remind Me Later";
+		lastDialogEvent = "Remind Me Later";
 		
 		EtceteraAndroid.askForReview( 0,0,1, "Please Rate Us!", "It will really make us happy if you do...", false );
 	}
@@ -509,10 +506,9 @@ public class Options : MonoBehaviour
 	void askForReviewWillOpenMarketEvent()
 	{
 		Debug.Log( "askForReviewWillOpenMarketEvent" );
-		testME = "Open Market n  Revievw it";
+		lastDialogEvent = "Open Market n  Revievw it";
 		
 		Application.OpenURL("market://details?id=com.ralnovan.parkingbattles");
 	}	
-	#endregion Events montioring and eyeball-temporaryVerified
-	//---------------
+	#endregion
 }
