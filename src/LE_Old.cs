@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
 
@@ -30,7 +29,7 @@ public class LE_Old : MonoBehaviour
 	private void Start()
 	{
 		audio.enabled = Game.soundsEnabled;
-		soundButton.spriteId = soundButton.GetSpriteIdByName("sound-" + ((!Game.soundsEnabled) ? "off" : "on"));
+		soundButton.spriteId = soundButton.GetSpriteIdByName("sound-" + (Game.soundsEnabled ? "on" : "off"));
 		Time.timeScale = 1f;
 		MoPubAndroid.hideBanner(false);
 		if (Play.LevelNum < 500)
@@ -326,8 +325,6 @@ public class LE_Old : MonoBehaviour
 
 	private void HandleStoreKitManagerrestoreTransactionsFinished()
 	{
-		string text = this.currentScreen;
-		new List<string>();
 		this.camModal.gameObject.SetActive(false);
 	}
 
@@ -428,7 +425,7 @@ public class LE_Old : MonoBehaviour
 	private void ARAnimCarCrashed()
 	{
 		tk2dAnimatedSprite component = GameObject.Find("smokeanim").GetComponent<tk2dAnimatedSprite>();
-		component.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(this.OnSmokeGone);
+		component.animationCompleteDelegate = this.OnSmokeGone;
 		component.renderer.enabled = true;
 		component.Play();
 	}
@@ -437,7 +434,7 @@ public class LE_Old : MonoBehaviour
 	{
 		sprite.renderer.enabled = false;
 		tk2dAnimatedSprite component = GameObject.Find("aranim").GetComponent<tk2dAnimatedSprite>();
-		component.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(this.OnARAnimDone);
+		component.animationCompleteDelegate = this.OnARAnimDone;
 		component.renderer.enabled = true;
 		component.Play();
 	}
@@ -505,7 +502,7 @@ public class LE_Old : MonoBehaviour
 	private void Sound()
 	{
 		Game.soundsEnabled = !Game.soundsEnabled;
-		this.soundButton.spriteId = this.soundButton.GetSpriteIdByName("sound-" + ((!Game.soundsEnabled) ? "off" : "on"));
+		this.soundButton.spriteId = this.soundButton.GetSpriteIdByName("sound-" + (Game.soundsEnabled ? "on" : "off"));
 	}
 
 	private void OnApplicationPause(bool paused)
@@ -530,6 +527,5 @@ public class LE_Old : MonoBehaviour
 			base.audio.volume += 0.1f;
 			base.StartCoroutine(this.FadeInVolume());
 		}
-		yield break;
 	}
 }

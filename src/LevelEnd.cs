@@ -177,7 +177,7 @@ public class LevelEnd : MonoBehaviour {
 				}
 
 				GameObject.Find("btnNext").GetComponent<tk2dSprite>().color = ScoreManager.isNextLevelUnlocked(Play.LevelNum)?Color.white:Color.gray;
-				GameObject.Find("btnNext").GetComponent<tk2dButton>().enabled = ScoreManager.isNextLevelUnlocked(Play.LevelNum)?true:false;
+				GameObject.Find("btnNext").GetComponent<tk2dButton>().enabled = ScoreManager.isNextLevelUnlocked(Play.LevelNum);
 			}
 		} else {
 			txtScore.text = msgs[Intro.Locale][1];
@@ -216,9 +216,9 @@ public class LevelEnd : MonoBehaviour {
 			GameObject.Find("NormalLevels").transform.position = new Vector3(10f,0f,-0.01f);
 			GameObject.Find("TestObjects").transform.position = new Vector3(10f,0f,-0.01f);
 			GameObject.Find("SPC").transform.position = new Vector3(0,0f,-0.01f);
-			tk2dTextMesh txtTimeTaken = GameObject.Find("lblCarsParked").GetComponent<tk2dTextMesh>();
-			txtTimeTaken.text = string.Format("Cars Parked: {0}", Game.Score);
-			txtTimeTaken.Commit();
+			tk2dTextMesh txtCarsParked = GameObject.Find("lblCarsParked").GetComponent<tk2dTextMesh>();
+			txtCarsParked.text = string.Format("Cars Parked: {0}", Game.Score);
+			txtCarsParked.Commit();
 			GameObject.Find("lblTryAutoRepair").renderer.enabled = false;
 			GameObject.Find("NewHS_2").renderer.enabled = Game.isNewHighScore;
 		}
