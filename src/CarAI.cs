@@ -9,7 +9,7 @@ public class CarAI : MonoBehaviour
 	public GameObject m_GhostEngineBack;
 	public GameObject m_SmokePrefab;
 	
-	public System.Collections.Generic.List<GameObject> m_paths;
+	public List<GameObject> m_paths;
 
 	private GameObject m_currentPath;
 	private iTweenPath[] m_parts;

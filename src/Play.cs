@@ -1436,7 +1436,7 @@ public class Play : MonoBehaviour
             {
                 Game.isWrecked = true;
                 Debug.Log("Wrecked");
-                StartCoroutine(GotoControllSelectionAfterParked());
+                StartCoroutine(FinishLevel());
             }
         }
     }
@@ -1464,7 +1464,7 @@ public class Play : MonoBehaviour
 
         Game.isWrecked = true;
         vel = 0f;
-        StartCoroutine(GotoControllSelectionAfterParked());
+        StartCoroutine(FinishLevel());
     }
 
     void Parked()
@@ -1510,7 +1510,7 @@ public class Play : MonoBehaviour
                     }
                     else
                     {                        
-                        StartCoroutine(GotoControllSelectionAfterParked());
+                        StartCoroutine(FinishLevel());
                     }
                 }
                 else if (levelNum == 507)
@@ -1541,12 +1541,12 @@ public class Play : MonoBehaviour
                     }
                     else
                     {                        
-                        StartCoroutine(GotoControllSelectionAfterParked());
+                        StartCoroutine(FinishLevel());
                     }
                 }
                 else
                 {
-                    StartCoroutine(GotoControllSelectionAfterParked());
+                    StartCoroutine(FinishLevel());
                 }
             }
             else
@@ -1558,7 +1558,7 @@ public class Play : MonoBehaviour
 
                 if(carsParked == 99)
                 {
-                    StartCoroutine(GotoControllSelectionAfterParked());
+                    StartCoroutine(FinishLevel());
                 }
                 else
                 {
@@ -1584,7 +1584,7 @@ public class Play : MonoBehaviour
 
     #region analytics
 
-    IEnumerator GotoControllSelectionAfterParked()
+    IEnumerator FinishLevel()
     {
         m_TimerRunning = false;
         int levelNum = Convert.ToInt32(Application.loadedLevelName.Substring(Application.loadedLevelName.IndexOf('_') + 1));
