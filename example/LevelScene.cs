@@ -90,7 +90,6 @@ public static partial class Scenes
         slot.transform.localPosition = SlotPosition + new Vector3(0, 0, -0.01f);
         slot.Play();
         if (!tutorial) Obj("ForCamera").AddComponent<InitialPanCam>();
-        Shown("LevelBG").AddComponent<MeshFilter>().mesh.bounds = new Bounds(new Vector3(0.6f, -0.5f, 0), new Vector3(3.6f, 2.4f, 0));
         Shown("Level_Part_1");
         Shown("Level_Part_2");
         Solid("Level_1", null, 0.5f, -0.5f);

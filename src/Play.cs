@@ -129,7 +129,6 @@ public class Play : MonoBehaviour
 
     GameObject timer, slider, turning, steering_Wheel, damageMeter,pauseMenu,pause_Button,Arrow,ghostText;
 
-    GameObject levelBG;
     public Music music;
     public static bool g_Go321Done;
     public static bool g_isGo321Shown;
@@ -334,7 +333,6 @@ public class Play : MonoBehaviour
         health2off.renderer.enabled = false;
         health3off.renderer.enabled = false;
 
-        levelBG = GameObject.Find("LevelBG");
         detectAspectRatio();
 
         MoPubAndroid.hideBanner(true);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's built-in components (UnityEngine): Transform, Renderer, colliders, Rigidbody, Camera, audio, meshes.
+// Stand-in for Unity's built-in components (UnityEngine): Transform, Renderer, colliders, Rigidbody, Camera, audio.
 // No rendering, physics or sound: these hold state that scripts set and the host reads.
 using System.Collections.Generic;
 
@@ -186,16 +186,6 @@ namespace UnityEngine
 
         public void Play() { isPlaying = true; }
         public void PlayOneShot(AudioClip c) { Engine.Print("[sound] " + (c ? c.name : "none")); }
-    }
-
-    public class Mesh : Object
-    {
-        public Bounds bounds;
-    }
-
-    public class MeshFilter : Component
-    {
-        public Mesh mesh = new Mesh();
     }
 
     public class Texture2D : Object { }
